@@ -48,6 +48,9 @@ public class SceneController : MonoBehaviour
 		AppObject.gui.ownInit();
 		AppObject.setCursor ("standard");
 		Screen.showCursor = false;
+		samples = new float[qSamples];
+		spectrum = new float[qSamples];
+		fSample = AudioSettings.outputSampleRate;
 		
 		AppObject.setVar("prueba", "Soy una prueba");
 
@@ -681,7 +684,7 @@ public class SceneController : MonoBehaviour
 	/*** ANALISIS DE FRECUENCIA ***/
 	public virtual void AnalyzeSound()
 	{
-		// samples and spectrum must be allocated to at least qSamples before this runs.
+		// samples, spectrum and fSample are set in Start.
 		AudioListener.GetOutputData(samples, 0); // Capturo el output
 		
 		int i;

@@ -1,0 +1,6 @@
+public enum ActorStatus
+{
+	Idle,
+	Walking,
+	Talking
+}

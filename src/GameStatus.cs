@@ -1,0 +1,7 @@
+public enum GameStatus
+{
+	Playing,
+	CutScene,
+	Conversation,
+	Menu
+}
