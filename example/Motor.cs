@@ -62,7 +62,8 @@ public static class Motor
 		((Video)crear("Video", Vector3Zero, typeof(Video)).GetComponent(typeof(Video))).duraciones = new float[] { 5, 5, 5 };
 		crear("LuzGeneral", Vector3Zero, typeof(Light));
 		crear("BackgroundFade", Vector3Zero, typeof(Renderer)).SetActive(false);
-		crear("Fondo", Vector3Zero, typeof(Background), typeof(SceneController).Assembly.GetType("c" + nivel));
+		GameObject fondo = crear("Fondo", Vector3Zero, typeof(Background), typeof(SceneController).Assembly.GetType("c" + nivel));
+		((Background)fondo.GetComponent(typeof(Background))).actorColor = new Color(0.9f, 0.85f, 0.8f);
 		Transform scenary = crear("Scenary", Vector3Zero).transform;
 		string[] nombres = hotspots[nivel];
 		for (int i = 0; i < nombres.Length; i++)

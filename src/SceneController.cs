@@ -241,7 +241,7 @@ public class SceneController : MonoBehaviour
 		if ((string)currItem[1]	== "setVar") {
 			Debug.Log("Setting var " + itemParams[1]);
 			Heroe.addToQueue(
-				(Func<bool>)delegate(){ if((string)itemParams[1] == "unset")
+				(Func<bool>)delegate(){ if(itemParams[2] as string == "unset")
 					AppObject.setVar((string)itemParams[1],null);
 				else 
 					AppObject.setVar((string)itemParams[1],itemParams[2]);
