@@ -56,15 +56,15 @@ public static class Motor
 		iniciados.Clear();
 		Application.loadedLevelName = nivel;
 		Application.levelToLoad = null;
-		crear("SceneController", Vector3Zero, typeof(SceneController));
+		crear("SceneController", origen, typeof(SceneController));
 		crear("Camera", new Vector3(0, 0, -10), typeof(Camera), typeof(OwnCamera));
-		crear("GlobalObject", Vector3Zero, typeof(GlobalObject));
-		((Video)crear("Video", Vector3Zero, typeof(Video)).GetComponent(typeof(Video))).duraciones = new float[] { 5, 5, 5 };
-		crear("LuzGeneral", Vector3Zero, typeof(Light));
-		crear("BackgroundFade", Vector3Zero, typeof(Renderer)).SetActive(false);
-		GameObject fondo = crear("Fondo", Vector3Zero, typeof(Background), typeof(SceneController).Assembly.GetType("c" + nivel));
+		crear("GlobalObject", origen, typeof(GlobalObject));
+		((Video)crear("Video", origen, typeof(Video)).GetComponent(typeof(Video))).duraciones = new float[] { 5, 5, 5 };
+		crear("LuzGeneral", origen, typeof(Light));
+		crear("BackgroundFade", origen, typeof(Renderer)).SetActive(false);
+		GameObject fondo = crear("Fondo", origen, typeof(Background), typeof(SceneController).Assembly.GetType("c" + nivel));
 		((Background)fondo.GetComponent(typeof(Background))).actorColor = new Color(0.9f, 0.85f, 0.8f);
-		Transform scenary = crear("Scenary", Vector3Zero).transform;
+		Transform scenary = crear("Scenary", origen).transform;
 		string[] nombres = hotspots[nivel];
 		for (int i = 0; i < nombres.Length; i++)
 			hotspot(nombres[i], pantalla(60 + 120 * (i % 8), 620 - 120 * (i / 8), 0), new Vector3(100, 100, 1), carpetas[nivel]).transform.parent = scenary;
@@ -82,13 +82,13 @@ public static class Motor
 		GameObject.Find("blackLayer")?.renderer.material.color = new Color(0, 0, 0, 1);
 		foreach (string nombre in sonidos[nivel])
 		{
-			Sound sonido = (Sound)crear(nombre, Vector3Zero, typeof(AudioSource), typeof(Sound)).GetComponent(typeof(Sound));
+			Sound sonido = (Sound)crear(nombre, origen, typeof(AudioSource), typeof(Sound)).GetComponent(typeof(Sound));
 			sonido.clip = new AudioClip(nombre, 44100 * 120, 44100);
 		}
 		llamar("Start");
 	}
 
-	private static Vector3 Vector3Zero { get { return new Vector3(0, 0, 0); } }
+	private static Vector3 origen { get { return new Vector3(0, 0, 0); } }
 
 	// Un punto de la pantalla, con la cámara en el origen.
 	private static Vector3 pantalla(float x, float y, float z)

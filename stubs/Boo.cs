@@ -11,7 +11,6 @@ namespace Boo.Lang.Runtime
 		{
 			if (value == null) return false;
 			if (value is bool b) return b;
-			if (value is UnityEngine.Object o) return o;
 			if (value is string s) return s.Length > 0;
 			if (value is IConvertible) return Convert.ToDouble(value) != 0;
 			return true;

@@ -202,7 +202,6 @@ namespace UnityEngine
 		public Color(float r, float g, float b, float a = 1) { this.r = r; this.g = g; this.b = b; this.a = a; }
 		public static Color white { get { return new Color(1, 1, 1); } }
 		public static Color red { get { return new Color(1, 0, 0); } }
-		public override string ToString() { return $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})"; }
 	}
 
 	public struct Vector2
@@ -228,7 +227,7 @@ namespace UnityEngine
 		public override string ToString() { return $"({x:F0}, {y:F0}, {width:F0}, {height:F0})"; }
 	}
 
-	public enum KeyCode { Escape, Space }
+	public enum KeyCode { Escape }
 	public enum FFTWindow { BlackmanHarris }
 
 	// The host sets the pointer and what went down this frame, and clears them after it.
