@@ -72,9 +72,8 @@ public static class Motor
 		nombres = actores[nivel];
 		for (int i = 0; i < nombres.Length; i++)
 		{
-			GameObject otro = actor(nombres[i], pantalla(800 + 100 * i, 150, -1));
-			foreach (Type t in new[] { typeof(Collider), typeof(ItemInterface), typeof(Actionable) }) otro.AddComponent(t);
-			((ItemInterface)otro.GetComponent(typeof(ItemInterface))).ruta = carpetas[nivel] + "/" + nombres[i];
+			GameObject otro = hotspot(nombres[i], pantalla(800 + 100 * i, 150, -1), new Vector3(80, 160, 1), carpetas[nivel]);
+			otro.AddComponent(typeof(Actor));
 			otro.transform.parent = scenary;
 		}
 		nombres = marcas[nivel];
