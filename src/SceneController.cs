@@ -262,15 +262,14 @@ public class SceneController : MonoBehaviour
 		}
 		if ((string)currItem[1]	== "fadeOut") {
 			GameObject tmpBg = (GameObject)AppObject.getGameObject("BackgroundFade");
+			// If this return is reached, the entry is never shifted and is seen again on every
+			// later frame.
+			if (!tmpBg) return true;
 			float zpos = 0;
 			Color itemColor = tmpBg.renderer.material.color;
 			itemColor.a = zpos;
 			tmpBg.renderer.material.color = itemColor;
 			tmpBg.SetActive(true);
-
-			// If this return is reached, the entry is never shifted and is seen again on every
-			// later frame. tmpBg is used above without a check.
-			if (!tmpBg) return true;
 			
 			Heroe.addToQueue(
 				(Func<bool>)delegate(){ 
