@@ -4,6 +4,8 @@ using UnityEngine;
 public static class Program
 {
 	private static string dibujado = string.Empty;
+	// Los clics, en el orden de los botones del ratón.
+	private static readonly string[] clics = { "click", "rightclick", "middleclick" };
 
 	public static void Main(string[] args)
 	{
@@ -27,10 +29,10 @@ public static class Program
 		while ((linea = Console.ReadLine()) != null)
 		{
 			string[] p = linea.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-			if (p.Length == 3 && new[] { "click", "rightclick", "middleclick" }.Contains(p[0]))
+			if (p.Length == 3 && clics.Contains(p[0]))
 			{
 				Input.mousePosition = new Vector3(float.Parse(p[1]), float.Parse(p[2]), 0);
-				Input.buttonsDown.Add(System.Array.IndexOf(new[] { "click", "rightclick", "middleclick" }, p[0]));
+				Input.buttonsDown.Add(System.Array.IndexOf(clics, p[0]));
 				Motor.frames(1);
 			}
 			else if (p.Length == 2 && p[0] == "key") { Input.keysDown.Add(p[1]); Motor.frames(1); }
