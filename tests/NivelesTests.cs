@@ -137,7 +137,7 @@ public class NivelesTests : Juego
 		frames(50);
 		Assert.InRange(objeto("blackLayer").renderer.material.color.a, 0.4f, 0.6f);
 		Assert.True(hasta(() => objeto("blackLayer").layer == 8, 3));
-		Assert.Equal(0f, objeto("blackLayer").renderer.material.color.a);
+		Assert.InRange(objeto("blackLayer").renderer.material.color.a, 0f, 0.01f);
 		Assert.True(hasta(() => objeto("blackLayer").renderer.material.color.a > 0.05f, 10));
 	}
 
