@@ -57,16 +57,16 @@ public class SceneController : MonoBehaviour
 
 		//**HEROE ES UN ACTOR ESPECIAL QUE CONTROLA EL CURSOR Y MUEVE EL MUNDO**
 
-		Heroe = (Actor)AppObject.getActor("Heroe");
+		Heroe = AppObject.getActor("Heroe");
 		Heroe.setInventory( (Inventory)AppObject.getVar("HeroeInv"));
 		
 		//**  FONDO  **
-		backgroundPointer = (Background)((GameObject)AppObject.getGameObject("Fondo")).GetComponent(typeof(Background));
+		backgroundPointer = (Background)AppObject.getGameObject("Fondo").GetComponent(typeof(Background));
 		//CAMARA
-		cameraPointer  = (GameObject)AppObject.getGameObject("Camera");
+		cameraPointer  = AppObject.getGameObject("Camera");
 		AppObject.setGameStatus (GameStatus.Playing);
 		// Chequeo los hotspot
-		GameObject Scenary = (GameObject)AppObject.getGameObject("Scenary");
+		GameObject Scenary = AppObject.getGameObject("Scenary");
 		foreach(Transform child in Scenary.transform)
 		{
 			Debug.Log("Cargando "  + child.name);
@@ -103,17 +103,17 @@ public class SceneController : MonoBehaviour
 		 	// The optional hook runs before the Music sound is read, so it can change that sound
 		 	// first.
 		 	if (backgroundScript && scriptType.GetMethod("musicToPlay") != null) scriptType.GetMethod("musicToPlay").Invoke(backgroundScript, null);
-			Sound tmpSound = (Sound)((GameObject)AppObject.getGameObject("Music")).GetComponent(typeof(Sound));
-			((GameObject)AppObject.getGlobalObject()).SendMessage("playMusic",tmpSound);
+			Sound tmpSound = (Sound)AppObject.getGameObject("Music").GetComponent(typeof(Sound));
+			AppObject.getGlobalObject().SendMessage("playMusic",tmpSound);
 		}
 		if (isTrue(AppObject.getGameObject("Ambient")))
 		{
 			if (backgroundScript && scriptType.GetMethod("ambientToPlay") != null) scriptType.GetMethod("ambientToPlay").Invoke(backgroundScript, null);
-			Sound tmpSound = (Sound)((GameObject)AppObject.getGameObject("Ambient")).GetComponent(typeof(Sound));
-			((GameObject)AppObject.getGlobalObject()).SendMessage("playBackground",tmpSound);
+			Sound tmpSound = (Sound)AppObject.getGameObject("Ambient").GetComponent(typeof(Sound));
+			AppObject.getGlobalObject().SendMessage("playBackground",tmpSound);
 		}
 		
-		GameObject actor = (GameObject)AppObject.getGameObject("Heroe");
+		GameObject actor = AppObject.getGameObject("Heroe");
 		if (actor.renderer) ((Actor)actor.GetComponent(typeof(Actor))).setColor(backgroundPointer.actorColor);
 	}
 	
@@ -124,7 +124,7 @@ public class SceneController : MonoBehaviour
 		if (showHotspots)
 		{
 			// Chequeo los hotspot
-			Component[] hotspotsList =  ((GameObject)AppObject.getGameObject("Scenary")).GetComponentsInChildren(typeof(ItemInterface));
+			Component[] hotspotsList =  AppObject.getGameObject("Scenary").GetComponentsInChildren(typeof(ItemInterface));
 			foreach (Component hotspotComponent in hotspotsList)
 			{
 				GameObject myHotspot = hotspotComponent.gameObject;
@@ -141,7 +141,7 @@ public class SceneController : MonoBehaviour
 				pos.y = (Screen.height - pos.y);
 				Vector2 guiPos = GUIUtility.ScreenToGUIPoint(pos);
 				
-				GUI.Box(new Rect(guiPos.x, guiPos.y, (float)50, (float)50),"X");
+				GUI.Box(new Rect(guiPos.x, guiPos.y, 50, 50),"X");
 			}
 		}
 	}
@@ -154,7 +154,7 @@ public class SceneController : MonoBehaviour
 	
 	public virtual bool isSistemIdle()
 	{
-		Actor actor = (Actor)AppObject.getActor("Heroe");
+		Actor actor = AppObject.getActor("Heroe");
 		// The system counts as idle only when this queue and the Heroe's own task queue are both
 		// empty.
 		bool ok = actionQueue.Count == 0;
@@ -179,7 +179,7 @@ public class SceneController : MonoBehaviour
 			_queuePointingTo = (string)((Array) actionQueue[0])[0];
 		}
 		
-		Actor currentActor = (Actor)AppObject.getActor(_queuePointingTo);
+		Actor currentActor = AppObject.getActor(_queuePointingTo);
 		
 		// Gate: the next entry is held back until the actor that ran the previous one has no
 		// pending tasks. The check uses the old pointer, so an entry for another actor still waits
@@ -189,7 +189,7 @@ public class SceneController : MonoBehaviour
 		// Encima de la pila está la próxima acción del siguiente actor en la lista.
 		Array currItem = (Array)actionQueue[0];
 		_queuePointingTo = (string)currItem[0];
-		currentActor = (Actor)AppObject.getActor(_queuePointingTo);
+		currentActor = AppObject.getActor(_queuePointingTo);
 		Array itemParams = (Array)currItem[2];
 		
 		/***  Lanza las acciones  ***/
@@ -216,7 +216,7 @@ public class SceneController : MonoBehaviour
 		if ((string)currItem[1]	== "take") {
 			currentActor.take(
 							(ItemInterface)itemParams[0],
-							(object)itemParams[1],
+							itemParams[1],
 							(string)itemParams[2]
 							);
 		}
@@ -261,7 +261,7 @@ public class SceneController : MonoBehaviour
 				);
 		}
 		if ((string)currItem[1]	== "fadeOut") {
-			GameObject tmpBg = (GameObject)AppObject.getGameObject("BackgroundFade");
+			GameObject tmpBg = AppObject.getGameObject("BackgroundFade");
 			// If this return is reached, the entry is never shifted and is seen again on every
 			// later frame.
 			if (!tmpBg) return true;
@@ -332,9 +332,9 @@ public class SceneController : MonoBehaviour
 				float.TryParse((string)itemParams[1],out fromVol);
 				float.TryParse((string)itemParams[2],out toVol);
 				if ((string)itemParams[0] == "Music")
-					((Sound)((GlobalObject)AppObject.getGlobalScript()).getMusic()).volumeTween(fromVol,toVol);
+					AppObject.getGlobalScript().getMusic().volumeTween(fromVol,toVol);
 				else
-					((Sound)((GameObject)AppObject.getGameObject((string)itemParams[0])).GetComponent(typeof(Sound))).volumeTween(fromVol,toVol);
+					((Sound)AppObject.getGameObject((string)itemParams[0]).GetComponent(typeof(Sound))).volumeTween(fromVol,toVol);
 				return true; });
 		}
 		if ((string)currItem[1]	== "wait") {
@@ -346,16 +346,16 @@ public class SceneController : MonoBehaviour
 			// task.
 			Heroe.addToQueue(
 				(Func<bool>)delegate(){ 
-				((Sound)((GlobalObject)AppObject.getGlobalScript()).getMusic()).endSound();
+				AppObject.getGlobalScript().getMusic().endSound();
 				return true; });
 			
 			
 			Heroe.addToQueue(
 				(Func<bool>)delegate(){ 
-				GameObject tmpGO = (GameObject)AppObject.getGameObject((string)itemParams[0]);
+				GameObject tmpGO = AppObject.getGameObject((string)itemParams[0]);
 				Debug.Log("***" + itemParams[0]);
 				Debug.Log("***" + tmpGO);
-				((GlobalObject)AppObject.getGlobalScript()).playMusic((Sound)tmpGO.GetComponent(typeof(Sound)));
+				AppObject.getGlobalScript().playMusic((Sound)tmpGO.GetComponent(typeof(Sound)));
 				return true; });
 		}
 		
@@ -365,22 +365,22 @@ public class SceneController : MonoBehaviour
 			
 			Heroe.addToQueue(
 				(Func<bool>)delegate(){ 
-				((Sound)((GlobalObject)AppObject.getGlobalScript()).getBackground()).endSound();
+				AppObject.getGlobalScript().getBackground().endSound();
 				return true; });
 
 			Heroe.addToQueue(
 				(Func<bool>)delegate(){ 
-					GameObject tmpGO = (GameObject)AppObject.getGameObject((string)itemParams[0]);
+					GameObject tmpGO = AppObject.getGameObject((string)itemParams[0]);
 					Debug.Log("***" + itemParams[0]);
 					Debug.Log("***" + tmpGO);
-					((GlobalObject)AppObject.getGlobalScript()).playBackground((Sound)tmpGO.GetComponent(typeof(Sound)));
+					AppObject.getGlobalScript().playBackground((Sound)tmpGO.GetComponent(typeof(Sound)));
 					return true; });
 		}
 		
 		if ((string)currItem[1]	== "executeScript") {
 			Heroe.addToQueue(
 				(Func<bool>)delegate(){
-				((GameObject)AppObject.getGameObject((string)itemParams[0])).GetComponent((string)itemParams[1]).SendMessage((string)itemParams[2]);
+				AppObject.getGameObject((string)itemParams[0]).GetComponent((string)itemParams[1]).SendMessage((string)itemParams[2]);
 				return true;}
 				);
 		}
@@ -394,7 +394,7 @@ public class SceneController : MonoBehaviour
 		if ((string)currItem[1]	== "setIcon") {
 			Heroe.addToQueue(
 				(Func<bool>)delegate(){ 
-					((ItemInterface)((GameObject)AppObject.getGameObject((string)itemParams[0])).GetComponent(typeof(ItemInterface))).getItem().setMouse((string)itemParams[1]); return true;}
+					((ItemInterface)AppObject.getGameObject((string)itemParams[0]).GetComponent(typeof(ItemInterface))).getItem().setMouse((string)itemParams[1]); return true;}
 				);
 		}
 		
@@ -404,18 +404,18 @@ public class SceneController : MonoBehaviour
 			Heroe.addToQueue(
 				(Func<bool>)delegate(){ 
 				Debug.Log("Busco " + itemParams[0]);
-				if (((GameObject)AppObject.getGameObject((string)itemParams[0])).GetComponent(typeof(Actor)))
+				if (AppObject.getGameObject((string)itemParams[0]).GetComponent(typeof(Actor)))
 				{
 					Debug.Log("Entro en Actor ");
-					((Actor)((GameObject)AppObject.getGameObject((string)itemParams[0])).GetComponent(typeof(Actor))).getAnimationController().playAnimation((string)itemParams[1]);
+					((Actor)AppObject.getGameObject((string)itemParams[0]).GetComponent(typeof(Actor))).getAnimationController().playAnimation((string)itemParams[1]);
 					Debug.Log("Devuelvo true");
 					return true; 
 				}
 				
-				if (((GameObject)AppObject.getGameObject((string)itemParams[0])).GetComponent(typeof(ItemInterface)))
+				if (AppObject.getGameObject((string)itemParams[0]).GetComponent(typeof(ItemInterface)))
 				{
 					Debug.Log("Entro en Item");
-					((ItemInterface)((GameObject)AppObject.getGameObject((string)itemParams[0])).GetComponent(typeof(ItemInterface))).getItem().getAnimationController().playAnimation((string)itemParams[1]);
+					((ItemInterface)AppObject.getGameObject((string)itemParams[0]).GetComponent(typeof(ItemInterface))).getItem().getAnimationController().playAnimation((string)itemParams[1]);
 					return true;
 				}
 				
@@ -428,13 +428,13 @@ public class SceneController : MonoBehaviour
 			{
 				Heroe.addToQueue(
 					(Func<bool>)delegate(){ 
-					if (((GameObject)AppObject.getGameObject((string)itemParams[0])).GetComponent(typeof(Actor)))
+					if (AppObject.getGameObject((string)itemParams[0]).GetComponent(typeof(Actor)))
 					{
-						return ((Actor)((GameObject)AppObject.getGameObject((string)itemParams[0])).GetComponent(typeof(Actor))).getAnimationController().isAnimationComplete() ;
+						return ((Actor)AppObject.getGameObject((string)itemParams[0]).GetComponent(typeof(Actor))).getAnimationController().isAnimationComplete() ;
 					}
-					else if (((GameObject)AppObject.getGameObject((string)itemParams[0])).GetComponent(typeof(ItemInterface)))
+					else if (AppObject.getGameObject((string)itemParams[0]).GetComponent(typeof(ItemInterface)))
 					{
-						return ((ItemInterface)((GameObject)AppObject.getGameObject((string)itemParams[0])).GetComponent(typeof(ItemInterface))).getItem().getAnimationController().isAnimationComplete() ;
+						return ((ItemInterface)AppObject.getGameObject((string)itemParams[0]).GetComponent(typeof(ItemInterface))).getItem().getAnimationController().isAnimationComplete() ;
 					}
 					return false;}
 					);
@@ -443,7 +443,7 @@ public class SceneController : MonoBehaviour
 				{
 					Heroe.addToQueue(
 						(Func<bool>)delegate(){ 					
-						GameObject theHeroe = (GameObject)AppObject.getGameObject((string)itemParams[0]);
+						GameObject theHeroe = AppObject.getGameObject((string)itemParams[0]);
 						((Actor)theHeroe.GetComponent(typeof(Actor))).setIdle();
 						return true;}
 						);
@@ -461,7 +461,7 @@ public class SceneController : MonoBehaviour
 			Heroe.addToQueue(
 				(Func<bool>)delegate(){
 				Debug.Log("Cargando sonido " + "Sounds/" + itemParams[1] + " (" + itemParams[0] + ")");
-				AudioSource theSound = (AudioSource)((GameObject)AppObject.getGameObject((string)itemParams[0])).GetComponent(typeof(AudioSource));
+				AudioSource theSound = (AudioSource)AppObject.getGameObject((string)itemParams[0]).GetComponent(typeof(AudioSource));
 				theSound.enabled = true;
 				theSound.clip = (AudioClip)Resources.Load("Sounds/" + itemParams[1]);
 				Debug.Log(theSound.clip);
@@ -475,7 +475,7 @@ public class SceneController : MonoBehaviour
 				Heroe.addToQueue(
 					(Func<bool>)delegate(){ 
 					
-					AudioSource theSound = (AudioSource)((GameObject)AppObject.getGameObject((string)itemParams[0])).GetComponent(typeof(AudioSource));
+					AudioSource theSound = (AudioSource)AppObject.getGameObject((string)itemParams[0]).GetComponent(typeof(AudioSource));
 					if (!theSound.isPlaying) return true; else return false; }
 					);
 			}
@@ -497,7 +497,7 @@ public class SceneController : MonoBehaviour
 			Debug.Log(itemParams[0]);
 			Debug.Log(itemParams[1]);
 			Debug.Log(itemParams[2]);
-			((GameObject)AppObject.getGameObject((string)itemParams[0])).GetComponent((string)itemParams[1]).SendMessage((string)itemParams[2]);
+			AppObject.getGameObject((string)itemParams[0]).GetComponent((string)itemParams[1]).SendMessage((string)itemParams[2]);
 		}
 		
 		if ((string)currItem[1]	== "endCutscene") {
@@ -514,13 +514,13 @@ public class SceneController : MonoBehaviour
 				Heroe.addToQueue(
 					(Func<bool>)delegate(){ 
 					
-					float theLight = ((Light)((GameObject)AppObject.getGameObject("LuzGeneral")).GetComponent(typeof(Light))).intensity;
+					float theLight = ((Light)AppObject.getGameObject("LuzGeneral").GetComponent(typeof(Light))).intensity;
 					
 					// Light intensity drops by 0.05 per call. From 1.0 that is about 20 frames
 					// before the autosave and the scene change can run.
 					if (theLight > 0)
 					{
-						((Light)((GameObject)AppObject.getGameObject("LuzGeneral")).GetComponent(typeof(Light))).intensity = theLight-0.05f; 
+						((Light)AppObject.getGameObject("LuzGeneral").GetComponent(typeof(Light))).intensity = theLight-0.05f; 
 						return false; 
 					}
 					return true;}
@@ -543,25 +543,25 @@ public class SceneController : MonoBehaviour
 			Heroe.addToQueue(
 				(Func<bool>)delegate(){
 				int z = -200;
-				Actor theActor = (Actor)AppObject.getActor((string)itemParams[0]);
+				Actor theActor = AppObject.getActor((string)itemParams[0]);
 				Vector3 position = theActor.transform.position;
 				position.z = z;
 				theActor.transform.position = position;
-				((Actor)AppObject.getActor((string)itemParams[0])).ignoreResize = true;
+				AppObject.getActor((string)itemParams[0]).ignoreResize = true;
 				return true; }
 				);
 		}
 		
 		if ((string)currItem[1]	== "activeResize") {
 			Heroe.addToQueue(
-				(Func<bool>)delegate(){ ((Actor)AppObject.getActor((string)itemParams[0])).ignoreResize = false; return true;}
+				(Func<bool>)delegate(){ AppObject.getActor((string)itemParams[0]).ignoreResize = false; return true;}
 				);
 		}
 		
 		if ((string)currItem[1]	== "hide") {
 			Heroe.addToQueue(
 				(Func<bool>)delegate(){
-				GameObject somethig = (GameObject)AppObject.getGameObject((string)itemParams[0]);
+				GameObject somethig = AppObject.getGameObject((string)itemParams[0]);
 				if (!somethig) return true;
 				somethig.SetActive(false);
 				
@@ -573,7 +573,7 @@ public class SceneController : MonoBehaviour
 		if ((string)currItem[1]	== "disable") {
 			Heroe.addToQueue(
 				(Func<bool>)delegate(){
-				GameObject something = (GameObject)AppObject.getGameObject((string)itemParams[0]);
+				GameObject something = AppObject.getGameObject((string)itemParams[0]);
 				((ItemInterface)something.GetComponent(typeof(ItemInterface))).getItem().disable();
 				return true;}
 				);
@@ -597,7 +597,7 @@ public class SceneController : MonoBehaviour
 			Heroe.addToQueue(
 				(Func<bool>)delegate(){
 
-						foreach (Transform @object in ((GameObject)AppObject.getGameObject("Scenary")).transform)
+						foreach (Transform @object in AppObject.getGameObject("Scenary").transform)
 						{
 							if (@object.name == (string)itemParams[0]) {
 								@object.gameObject.SetActive (true);
@@ -635,7 +635,7 @@ public class SceneController : MonoBehaviour
 		if (!string.IsNullOrEmpty(_lastObject))
 		{
 			if (isTrue(AppObject.getGameObject(_lastObject))) 
-				if (((GameObject)AppObject.getGameObject(_lastObject)).GetComponent(typeof(Actionable))) ((Actionable)((GameObject)AppObject.getGameObject(_lastObject)).GetComponent(typeof(Actionable))).EventOnMouseExit();
+				if (AppObject.getGameObject(_lastObject).GetComponent(typeof(Actionable))) ((Actionable)AppObject.getGameObject(_lastObject).GetComponent(typeof(Actionable))).EventOnMouseExit();
 				else Actionable.DefaultEventOnMouseExit();
 			else Actionable.DefaultEventOnMouseExit();
 			_lastObject = null;
@@ -654,7 +654,7 @@ public class SceneController : MonoBehaviour
 		
 		if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit, Mathf.Infinity,layerMask)) 
 		{
-			if ((bool)hit.transform.GetComponent(typeof(Actionable)))
+			if (hit.transform.GetComponent(typeof(Actionable)))
 			{
 				if (hit.collider.name != _lastObject) ((Actionable)hit.transform.GetComponent(typeof(Actionable))).EventOnMouseEnter();
 				
@@ -665,7 +665,7 @@ public class SceneController : MonoBehaviour
 					if (actionQueue.Count == 0)
 					{
 						emptyQueue();
-						((Actor)AppObject.getActor("Heroe")).emptyQueue();
+						AppObject.getActor("Heroe").emptyQueue();
 						((Actionable)hit.transform.GetComponent(typeof(Actionable))).EventOnMouseOver();
 					}
 				}
@@ -742,8 +742,8 @@ public class SceneController : MonoBehaviour
 			if (isTrue(AppObject.getVar("loading"))) 
 			{
 				AppObject.setVar("loading",null);
-				GameObject tmpActor = (GameObject)AppObject.getGameObject("Heroe");
-				Hashtable actorsPosition = (Hashtable)AppObject.getSaveVars();
+				GameObject tmpActor = AppObject.getGameObject("Heroe");
+				Hashtable actorsPosition = AppObject.getSaveVars();
 				// The save vars must hold a Vector3 under "actorPosition", or the cast throws.
 				tmpActor.transform.position = (Vector3)actorsPosition["actorPosition"];
 				((Actor)tmpActor.GetComponent(typeof(Actor)))._redimByBackground();
