@@ -20,14 +20,14 @@ public class cHabitacionCaravana : MonoBehaviour
 
     public virtual void quitarLoop()
     {
-        (AppObject.getGlobalScript().getMusic().getSound() as AudioSource).loop = false;
+        AppObject.getGlobalScript().getMusic().getSound().loop = false;
     }
     
     public virtual void finPrimeraConversacion() {
         
         AppObject.getGlobalScript().getBackground().endSound();
         
-        AppObject.getGlobalScript().playBackground((AppObject.getGameObject("AmbientNoise") as GameObject).GetComponent(typeof(Sound)) as Sound);
+        AppObject.getGlobalScript().playBackground(AppObject.getGameObject("AmbientNoise").GetComponent(typeof(Sound)) as Sound);
 
         AppObject.getGlobalScript().getMusic().endSound();
     }
@@ -38,7 +38,7 @@ public class cHabitacionCaravana : MonoBehaviour
     /// black layer.
     /// </summary>
     void initBrillar() {
-        GameObject blackLayer = AppObject.getGameObject("blackLayer") as GameObject;
+        GameObject blackLayer = AppObject.getGameObject("blackLayer");
         brilloTime = Time.fixedTime;
         brilloWaitTime = UnityEngine.Random.Range(0, 10);
         // The black layer starts fully transparent but keeps its RGB, so the flicker only ever
@@ -60,7 +60,7 @@ public class cHabitacionCaravana : MonoBehaviour
         if (Time.fixedTime >= brilloTime + brilloWaitTime)
         {
         
-            GameObject blackLayer = AppObject.getGameObject("blackLayer") as GameObject;
+            GameObject blackLayer = AppObject.getGameObject("blackLayer");
             if (brilloStatus == string.Empty) brilloStatus = "bajando";
             if (brilloStatus == "bajando")
             {
@@ -96,10 +96,10 @@ public class cHabitacionCaravana : MonoBehaviour
     }
     public virtual void cambiarMusica()
     {
-        AudioSource fuente = AppObject.getGlobalScript().getMusic().getSound() as AudioSource;
-        AppObject.getGlobalScript().getMusic().endFade = ((AppObject.getGameObject("MusicRod2loop") as GameObject).GetComponent(typeof(Sound)) as Sound).endFade;
-        AppObject.getGlobalScript().getMusic().fadeOutTime = ((AppObject.getGameObject("MusicRod2loop") as GameObject).GetComponent(typeof(Sound)) as Sound).fadeOutTime;
-        AudioClip newClip = ((AppObject.getGameObject("MusicRod2loop") as GameObject).GetComponent(typeof(Sound)) as Sound).clip as AudioClip;
+        AudioSource fuente = AppObject.getGlobalScript().getMusic().getSound();
+        AppObject.getGlobalScript().getMusic().endFade = (AppObject.getGameObject("MusicRod2loop").GetComponent(typeof(Sound)) as Sound).endFade;
+        AppObject.getGlobalScript().getMusic().fadeOutTime = (AppObject.getGameObject("MusicRod2loop").GetComponent(typeof(Sound)) as Sound).fadeOutTime;
+        AudioClip newClip = (AppObject.getGameObject("MusicRod2loop").GetComponent(typeof(Sound)) as Sound).clip;
         // The read position must be taken before setClip, since swapping the clip on the source
         // would lose it.
         int samples = fuente.timeSamples;
@@ -110,7 +110,7 @@ public class cHabitacionCaravana : MonoBehaviour
         int offset = Mathf.RoundToInt(newClip.samples * 17.454f / newClip.length);
         // The AudioSource is fetched again after setClip rather than reusing the earlier
         // reference.
-        fuente = AppObject.getGlobalScript().getMusic().getSound() as AudioSource;
+        fuente = AppObject.getGlobalScript().getMusic().getSound();
         fuente.timeSamples = samples - offset;
         fuente.Play();
     }
@@ -120,28 +120,28 @@ public class cHabitacionCaravana : MonoBehaviour
         // With the boots on, the Ambient clip is left unchanged.
         if (AppObject.getVar("botasPuestas") as bool? == true) return;
         if (AppObject.getVar("inicioJuego") as bool? == true) {
-            ((AppObject.getGameObject("Ambient") as GameObject).GetComponent(typeof(Sound)) as Sound).clip = ((AppObject.getGameObject("AmbientNoise") as GameObject).GetComponent(typeof(Sound)) as Sound).clip;
+            (AppObject.getGameObject("Ambient").GetComponent(typeof(Sound)) as Sound).clip = (AppObject.getGameObject("AmbientNoise").GetComponent(typeof(Sound)) as Sound).clip;
         }
     }
     public virtual void musicToPlay() {
         // The Colin-room animation flag takes priority over inicioJuego when choosing music.
         if (AppObject.getVar("animacionHabitacionColin") as bool? == true) {
-            ((AppObject.getGameObject("Music") as GameObject).GetComponent(typeof(Sound)) as Sound).startFade = false;
-            ((AppObject.getGameObject("Music") as GameObject).GetComponent(typeof(Sound)) as Sound).endFade = ((AppObject.getGameObject("MusicRod2") as GameObject).GetComponent(typeof(Sound)) as Sound).endFade;
-            ((AppObject.getGameObject("Music") as GameObject).GetComponent(typeof(Sound)) as Sound).fadeOutTime = ((AppObject.getGameObject("MusicRod2") as GameObject).GetComponent(typeof(Sound)) as Sound).fadeOutTime;
-            ((AppObject.getGameObject("Music") as GameObject).GetComponent(typeof(Sound)) as Sound).clip = ((AppObject.getGameObject("MusicRod2") as GameObject).GetComponent(typeof(Sound)) as Sound).clip;
+            (AppObject.getGameObject("Music").GetComponent(typeof(Sound)) as Sound).startFade = false;
+            (AppObject.getGameObject("Music").GetComponent(typeof(Sound)) as Sound).endFade = (AppObject.getGameObject("MusicRod2").GetComponent(typeof(Sound)) as Sound).endFade;
+            (AppObject.getGameObject("Music").GetComponent(typeof(Sound)) as Sound).fadeOutTime = (AppObject.getGameObject("MusicRod2").GetComponent(typeof(Sound)) as Sound).fadeOutTime;
+            (AppObject.getGameObject("Music").GetComponent(typeof(Sound)) as Sound).clip = (AppObject.getGameObject("MusicRod2").GetComponent(typeof(Sound)) as Sound).clip;
         } else if (AppObject.getVar("inicioJuego") as bool? == true)
         {
             // During the caravan mission the Music clip is not replaced at all.
             if (AppObject.getVar("caravanaMision") as bool? == true) return; //la caravana deja de sonar cuando es la misin
-            ((AppObject.getGameObject("Music") as GameObject).GetComponent(typeof(Sound)) as Sound).clip = ((AppObject.getGameObject("MusicNo") as GameObject).GetComponent(typeof(Sound)) as Sound).clip;
+            (AppObject.getGameObject("Music").GetComponent(typeof(Sound)) as Sound).clip = (AppObject.getGameObject("MusicNo").GetComponent(typeof(Sound)) as Sound).clip;
         }
         else {
-            ((AppObject.getGameObject("Music") as GameObject).GetComponent(typeof(Sound)) as Sound).clip = ((AppObject.getGameObject("MusicStart") as GameObject).GetComponent(typeof(Sound)) as Sound).clip;
-            ((AppObject.getGameObject("Music") as GameObject).GetComponent(typeof(Sound)) as Sound).fadeInTime = ((AppObject.getGameObject("MusicStart") as GameObject).GetComponent(typeof(Sound)) as Sound).fadeInTime;
-            ((AppObject.getGameObject("Music") as GameObject).GetComponent(typeof(Sound)) as Sound).startFade = ((AppObject.getGameObject("MusicStart") as GameObject).GetComponent(typeof(Sound)) as Sound).startFade;
-            ((AppObject.getGameObject("Music") as GameObject).GetComponent(typeof(Sound)) as Sound).fadeOutTime = ((AppObject.getGameObject("MusicStart") as GameObject).GetComponent(typeof(Sound)) as Sound).fadeOutTime;
-            ((AppObject.getGameObject("Music") as GameObject).GetComponent(typeof(Sound)) as Sound).volume = ((AppObject.getGameObject("MusicStart") as GameObject).GetComponent(typeof(Sound)) as Sound).volume;
+            (AppObject.getGameObject("Music").GetComponent(typeof(Sound)) as Sound).clip = (AppObject.getGameObject("MusicStart").GetComponent(typeof(Sound)) as Sound).clip;
+            (AppObject.getGameObject("Music").GetComponent(typeof(Sound)) as Sound).fadeInTime = (AppObject.getGameObject("MusicStart").GetComponent(typeof(Sound)) as Sound).fadeInTime;
+            (AppObject.getGameObject("Music").GetComponent(typeof(Sound)) as Sound).startFade = (AppObject.getGameObject("MusicStart").GetComponent(typeof(Sound)) as Sound).startFade;
+            (AppObject.getGameObject("Music").GetComponent(typeof(Sound)) as Sound).fadeOutTime = (AppObject.getGameObject("MusicStart").GetComponent(typeof(Sound)) as Sound).fadeOutTime;
+            (AppObject.getGameObject("Music").GetComponent(typeof(Sound)) as Sound).volume = (AppObject.getGameObject("MusicStart").GetComponent(typeof(Sound)) as Sound).volume;
         }
     }
 
@@ -156,12 +156,12 @@ public class cHabitacionCaravana : MonoBehaviour
 
     public virtual void agitarCaravana() {
         Actor tHeroe = (Actor)GameObject.Find("Heroe").GetComponent(typeof(Actor));
-        Vector3 position = (AppObject.getGameObject("Camera") as GameObject).transform.position;
+        Vector3 position = AppObject.getGameObject("Camera").transform.position;
         int aux = 0;
         float startTime = Time.time;
         float aux2;
         tHeroe.addToQueue((Func<bool>)delegate() {
-            GameObject camara = AppObject.getGameObject("Camera") as GameObject;
+            GameObject camara = AppObject.getGameObject("Camera");
             Vector3 camaraPos = camara.transform.position;
             // For one second the camera jumps each frame to a random offset; returning false keeps
             // this delegate in the hero's queue.
@@ -191,11 +191,10 @@ public class cHabitacionCaravana : MonoBehaviour
 
     public virtual void encenderLuz()
     {
-         Actor tHeroe = (AppObject.getGameObject("Heroe") as GameObject).GetComponent(typeof(Actor)) as Actor;
-         GameObject linterna = AppObject.getGameObject("LuzGeneral") as GameObject;
-         GameObject blackLayer = AppObject.getGameObject("blackLayer") as GameObject;
-         ((AppObject.getGameObject("oQuinque") as GameObject).GetComponent(typeof(ItemInterface)) as ItemInterface).getItem().setMouse("takelook");
-         GameObject oQuinque = (AppObject.getGameObject("oQuinque") as GameObject);
+         Actor tHeroe = AppObject.getGameObject("Heroe").GetComponent(typeof(Actor)) as Actor;
+         GameObject blackLayer = AppObject.getGameObject("blackLayer");
+         (AppObject.getGameObject("oQuinque").GetComponent(typeof(ItemInterface)) as ItemInterface).getItem().setMouse("takelook");
+         GameObject oQuinque = AppObject.getGameObject("oQuinque");
          // Same oQuinque scale that Update sets only at game start.
          oQuinque.transform.localScale = new Vector3(175, 215, 0);
          float alpha;
@@ -226,25 +225,25 @@ public class cHabitacionCaravana : MonoBehaviour
         Item tItem = new Item(@"01InteriorCaravana/aRuidoMendigo");
         // Runs the first event of the first "object" entry in the item's XML; these casts assume
         // that exact layout.
-        tItem.executeScript(((IList)((Hashtable)((IList)((Hashtable)tItem.xml)["object"])[0])[@"events"])[0] as XMLNode);
+        tItem.executeScript(((IList)((Hashtable)((IList)tItem.xml["object"])[0])[@"events"])[0] as XMLNode);
     }
 
     public virtual void caidaAutopistas() {
-        GameObject linterna = AppObject.getGameObject("LuzGeneral") as GameObject;
+        GameObject linterna = AppObject.getGameObject("LuzGeneral");
         linterna.light.intensity = 0;
         Debug.Log(@"ENTRO AUTOPISTAS");
         Item tItem = new Item("01InteriorCaravana/aPrimeraAutopistaSubterranea");
-        tItem.executeScript(((IList)((Hashtable)((IList)((Hashtable)tItem.xml)["object"])[0])[@"events"])[0] as XMLNode);
+        tItem.executeScript(((IList)((Hashtable)((IList)tItem.xml["object"])[0])[@"events"])[0] as XMLNode);
     }
 
     public virtual void armarioRod() {
         Item tItem = new Item(@"01InteriorCaravana/aArmarioRod");
-        tItem.executeScript(((IList)((Hashtable)((IList)((Hashtable)tItem.xml)["object"])[0])[@"events"])[0] as XMLNode);
+        tItem.executeScript(((IList)((Hashtable)((IList)tItem.xml["object"])[0])[@"events"])[0] as XMLNode);
         AppObject.setVar("MonologoQuinque", true);
     }
     public virtual void salidaRod() {
         Item tItem = new Item(@"01InteriorCaravana/aSalidaRod");
-        tItem.executeScript(((IList)((Hashtable)((IList)((Hashtable)tItem.xml)["object"])[0])[@"events"])[0] as XMLNode);
+        tItem.executeScript(((IList)((Hashtable)((IList)tItem.xml["object"])[0])[@"events"])[0] as XMLNode);
         AppObject.setVar("MonologoQuinque", true);
     }
 
@@ -262,46 +261,46 @@ public class cHabitacionCaravana : MonoBehaviour
             Actor tHeroe = (Actor)GameObject.Find("Heroe").GetComponent(typeof(Actor));
             // A missing flag counts as not set, because the nullable comparison is false for null.
             if (AppObject.getVar("botasPuestas") as bool? != true)  tHeroe.notifyEvent("setBarefoot");
-            if (( AppObject.getVar("oTapaOllaCogido") as bool? ) == true) (AppObject.getGameObject("oTapaOlla") as GameObject).SetActive(false);
+            if (( AppObject.getVar("oTapaOllaCogido") as bool? ) == true) AppObject.getGameObject("oTapaOlla").SetActive(false);
             
             if ((AppObject.getVar("guardarropaAbierto") as bool? ) != true)
             {
-                (AppObject.getGameObject("oGuardarropaAbierto") as GameObject).SetActive(false);
+                AppObject.getGameObject("oGuardarropaAbierto").SetActive(false);
             }
             else
             {
-                (AppObject.getGameObject("oGuardarropa") as GameObject).SetActive(false);
+                AppObject.getGameObject("oGuardarropa").SetActive(false);
             }
             // Wardrobe contents show only while it is open and the item has not been taken.
-            if ((AppObject.getVar("guardarropaAbierto")  as bool? != true) || AppObject.getVar("oBotellaAlcoholCogido") as bool? == true) (AppObject.getGameObject("oBotellaAlcohol") as GameObject).SetActive(false);
-            if ((AppObject.getVar("guardarropaAbierto")  as bool? != true) || AppObject.getVar("oFundaAlmohadaCogido") as bool? == true) (AppObject.getGameObject("oFundaAlmohada") as GameObject).SetActive(false);
-            if ((AppObject.getVar("guardarropaAbierto")  as bool? != true) || AppObject.getVar("oCuadernoCogido") as bool? == true) (AppObject.getGameObject("oCuaderno") as GameObject).SetActive(false);
-            if ((AppObject.getVar("guardarropaAbierto")  as bool? != true) || AppObject.getVar("botasPuestas") as bool? == true) (AppObject.getGameObject("oZapatosAnfitrion") as GameObject).SetActive(false);
+            if ((AppObject.getVar("guardarropaAbierto")  as bool? != true) || AppObject.getVar("oBotellaAlcoholCogido") as bool? == true) AppObject.getGameObject("oBotellaAlcohol").SetActive(false);
+            if ((AppObject.getVar("guardarropaAbierto")  as bool? != true) || AppObject.getVar("oFundaAlmohadaCogido") as bool? == true) AppObject.getGameObject("oFundaAlmohada").SetActive(false);
+            if ((AppObject.getVar("guardarropaAbierto")  as bool? != true) || AppObject.getVar("oCuadernoCogido") as bool? == true) AppObject.getGameObject("oCuaderno").SetActive(false);
+            if ((AppObject.getVar("guardarropaAbierto")  as bool? != true) || AppObject.getVar("botasPuestas") as bool? == true) AppObject.getGameObject("oZapatosAnfitrion").SetActive(false);
             
             if (AppObject.getVar("salienteEncontrado") as bool? == true)
             {
-                (((GameObject)AppObject.getGameObject("oSabanaArrugada")).GetComponent(typeof(ItemInterface)) as ItemInterface).getItem().changeImage(0);
-                (((GameObject)AppObject.getGameObject("oSabanaArrugada")).GetComponent(typeof(ItemInterface)) as ItemInterface).getItem().disable();
-                (AppObject.getGameObject("oSaliente") as GameObject).SetActive(true);
+                (AppObject.getGameObject("oSabanaArrugada").GetComponent(typeof(ItemInterface)) as ItemInterface).getItem().changeImage(0);
+                (AppObject.getGameObject("oSabanaArrugada").GetComponent(typeof(ItemInterface)) as ItemInterface).getItem().disable();
+                AppObject.getGameObject("oSaliente").SetActive(true);
             }
             else
             {
-                (AppObject.getGameObject("oSaliente") as GameObject).SetActive(false);
+                AppObject.getGameObject("oSaliente").SetActive(false);
             }
 
             // With the beggar angry and CIG02 not set, the door shows its closed image and cannot
             // be used; otherwise the exit to the bedroom is hidden.
             if (AppObject.getVar("mendigoEnfadado") as bool? == true && AppObject.getVar("CIG02") as bool? != true)
             {
-                (((GameObject)AppObject.getGameObject("oPuertaCerrada")).GetComponent(typeof(ItemInterface)) as ItemInterface).getItem().changeImage(1);
-                (((GameObject)AppObject.getGameObject("oPuertaCerrada")).GetComponent(typeof(ItemInterface)) as ItemInterface).getItem().disable();
+                (AppObject.getGameObject("oPuertaCerrada").GetComponent(typeof(ItemInterface)) as ItemInterface).getItem().changeImage(1);
+                (AppObject.getGameObject("oPuertaCerrada").GetComponent(typeof(ItemInterface)) as ItemInterface).getItem().disable();
                 
             }
             else {
-                 (AppObject.getGameObject("SalidaAHabitacion") as GameObject).SetActive(false);
+                 AppObject.getGameObject("SalidaAHabitacion").SetActive(false);
             }
             if (AppObject.getVar("PrimeraVezSalidaCaravana") as bool? == true) {
-                (AppObject.getGameObject("capaPuerta") as GameObject).SetActive(false);
+                AppObject.getGameObject("capaPuerta").SetActive(false);
             }
             // The entry point follows the previous scene; any other scene keeps the hero's default
             // position.
@@ -318,29 +317,29 @@ public class cHabitacionCaravana : MonoBehaviour
             if (AppObject.getVar("inicioJuego") as bool? != true )
             {
                 Debug.Log(@"INIO JUEGO");
-                (AppObject.getGameObject("LuzGeneral") as GameObject).light.intensity = 0;
+                AppObject.getGameObject("LuzGeneral").light.intensity = 0;
                 tItem = new Item(@"01InteriorCaravana/aMonologoQuinque");
-                tItem.executeScript(((IList)((Hashtable)((IList)((Hashtable)tItem.xml)["object"])[0])[@"events"])[0] as XMLNode);
+                tItem.executeScript(((IList)((Hashtable)((IList)tItem.xml["object"])[0])[@"events"])[0] as XMLNode);
                 Debug.Log(@"INICIO JUEGO");
-                GameObject oQuinque = (GameObject)AppObject.getGameObject("oQuinque");
+                GameObject oQuinque = AppObject.getGameObject("oQuinque");
                 oQuinque.transform.localScale = new Vector3(730, 300, 0);
-                ((AppObject.getGameObject("oQuinque") as GameObject).GetComponent(typeof(ItemInterface)) as ItemInterface).getItem().setMouse("take");
+                (AppObject.getGameObject("oQuinque").GetComponent(typeof(ItemInterface)) as ItemInterface).getItem().setMouse("take");
                 
             }
             else {
-                ((Actor)(AppObject.getGameObject("Rod") as GameObject).GetComponent(typeof(Actor))).setIn(AppObject.getGameObject("outCamera"));
-                (AppObject.getGameObject("LuzGeneral") as GameObject).light.intensity = 0.5f;
-                (AppObject.getGameObject("blackLayer") as GameObject).SetActive(false);
+                ((Actor)AppObject.getGameObject("Rod").GetComponent(typeof(Actor))).setIn(AppObject.getGameObject("outCamera"));
+                AppObject.getGameObject("LuzGeneral").light.intensity = 0.5f;
+                AppObject.getGameObject("blackLayer").SetActive(false);
             }
             // This runs after the inicioJuego block, so it can turn off SalidaAHabitacion again
             // even if the earlier branch left it on.
             if (AppObject.getVar("animacionHabitacionColin") as bool? == true)
             {
                 Debug.Log(@"ENTRO AQU*** / /  / // / // /***I");
-                (AppObject.getGameObject("oPuertaCerrada") as GameObject).SetActive(true);
-                 (AppObject.getGameObject("SalidaAHabitacion") as GameObject).SetActive(false);
+                AppObject.getGameObject("oPuertaCerrada").SetActive(true);
+                 AppObject.getGameObject("SalidaAHabitacion").SetActive(false);
                 tItem = new Item(@"01InteriorCaravana/aPrimeraVezHabitacionColinSegunda");
-                tItem.executeScript(((IList)((Hashtable)((IList)((Hashtable)tItem.xml)["object"])[0])[@"events"])[0] as XMLNode);
+                tItem.executeScript(((IList)((Hashtable)((IList)tItem.xml["object"])[0])[@"events"])[0] as XMLNode);
             
             }
             else
@@ -348,7 +347,7 @@ public class cHabitacionCaravana : MonoBehaviour
                 Debug.Log(@"NO ENTRO AQU*** / /  / // / // /***I");
             }
             if (AppObject.getVar("oInformeVacunaCogido") as bool? == true) {
-                ((Actor)(AppObject.getGameObject("Rod") as GameObject).GetComponent(typeof(Actor))).setIn(AppObject.getGameObject("irRodInicio"));
+                ((Actor)AppObject.getGameObject("Rod").GetComponent(typeof(Actor))).setIn(AppObject.getGameObject("irRodInicio"));
             }
             // Setup runs only on the first Update, so that objects from the other Start methods
             // already exist.
