@@ -51,29 +51,20 @@ public virtual   void musicToPlay() {
 /// </summary>
 public virtual   void corte() {
     var a = RuntimeServices.Coerce(UnityRuntimeServices.Invoke(AppObject.getGameObject("Heroe"), "GetComponent", new object[] {typeof(Actor)}, typeof (MonoBehaviour)) , typeof(Actor)) as Actor;
-    // These locals are captured by the delegate. Their values matter only while the delegate is
-    // running.
-    int eventID = default(int);
-    UnityEngine.Vector3 pos  = default(UnityEngine.Vector3);
-    float y  = default(float);
-    UnityEngine.Vector3 pos2  = default(UnityEngine.Vector3);
-    float x  = default(float);
-    UnityEngine.Vector3 pos3  = default(UnityEngine.Vector3);
     a.addToQueue(new Func<bool>(delegate { 
         UnityEngine.GameObject corte = RuntimeServices.Coerce(AppObject.getGameObject("cortePie") , typeof(UnityEngine.GameObject)) as UnityEngine.GameObject;
         UnityEngine.GameObject heroe = RuntimeServices.Coerce(AppObject.getGameObject("Heroe") , typeof(UnityEngine.GameObject)) as UnityEngine.GameObject;
         // Puts the cortePie object on the hero first, so the offsets below are measured from him.
         corte.transform.position = heroe.transform.position;
-        eventID = 0;
-        // Sets z to 0. eventID is always 0 here.
-        corte.transform.position = pos3 = new UnityEngine.Vector3(corte.transform.position.x, corte.transform.position.y, System.Convert.ToSingle(eventID));
+        // Sets z to 0.
+        corte.transform.position = new UnityEngine.Vector3(corte.transform.position.x, corte.transform.position.y, 0);
         // Shifts 30 units along x from the hero. For example, a hero at x=100 puts the cut at
         // x=130.
-        corte.transform.position = pos = new UnityEngine.Vector3(x = corte.transform.position.x + 30, corte.transform.position.y, corte.transform.position.z);
+        corte.transform.position = new UnityEngine.Vector3(corte.transform.position.x + 30, corte.transform.position.y, corte.transform.position.z);
         // Shifts 37 units along y. The two steps read the position they set one after the other,
         // so the final offset from the hero is (+30, +37, z=0).
-        corte.transform.position = pos2 = new UnityEngine.Vector3(corte.transform.position.x, y = corte.transform.position.y + 37, corte.transform.position.z);
-        var animator = RuntimeServices.Coerce((( corte ) as UnityEngine.GameObject).GetComponent(typeof(UnityEngine.Animator))   , typeof(UnityEngine.Animator)) as UnityEngine.Animator;
+        corte.transform.position = new UnityEngine.Vector3(corte.transform.position.x, corte.transform.position.y + 37, corte.transform.position.z);
+        var animator = RuntimeServices.Coerce(corte.GetComponent(typeof(UnityEngine.Animator))   , typeof(UnityEngine.Animator)) as UnityEngine.Animator;
         animator.Play("Corte");
         return true; } ));
 }
@@ -112,13 +103,13 @@ public virtual   void mendigoTose() {
         return true; } ));
     mendigo.addToQueue(new Func<bool>(delegate { 
         UnityEngine.AudioSource source = RuntimeServices.Coerce(mendigo.gameObject.GetComponent(typeof(UnityEngine.AudioSource))   , typeof(UnityEngine.AudioSource)) as UnityEngine.AudioSource;
-        ( ( source ) as UnityEngine.Behaviour).enabled = true;
+        source.enabled = true;
         // vecesToso goes 1→2→3→1. It lives in this method call, so each routine starts at 1, and
         // the first cough always plays clip 2.
         vecesToso += 1;
         if (vecesToso > 3)  vecesToso = 1;
         // The clip name is built as FXCampo_tos plus a number from 1 to 3.
-        source.clip = (UnityEngine.AudioClip)(UnityEngine.Object)UnityEngine.Resources.Load( ( "Sounds/Varios/Campo/FXCampo_tos" ) + vecesToso );
+        source.clip = (UnityEngine.AudioClip)UnityEngine.Resources.Load( ( "Sounds/Varios/Campo/FXCampo_tos" ) + vecesToso );
         UnityEngine.Debug.Log(source.clip);
         source.Play();
         return true; } ));
@@ -133,8 +124,8 @@ public virtual   void mendigoTose() {
         return true; } ));
     mendigo.addToQueue(new Func<bool>(delegate { 
         UnityEngine.AudioSource source = RuntimeServices.Coerce(mendigo.gameObject.GetComponent(typeof(UnityEngine.AudioSource))   , typeof(UnityEngine.AudioSource)) as UnityEngine.AudioSource;
-        ( ( source ) as UnityEngine.Behaviour).enabled = true;
-        source.clip = (UnityEngine.AudioClip)(UnityEngine.Object)UnityEngine.Resources.Load("Sounds/Varios/Campo/FXCampo_escupitajo 1");
+        source.enabled = true;
+        source.clip = (UnityEngine.AudioClip)UnityEngine.Resources.Load("Sounds/Varios/Campo/FXCampo_escupitajo 1");
         UnityEngine.Debug.Log(source.clip);
         source.Play();
         return true; } ));
@@ -147,12 +138,12 @@ public virtual   void mendigoTose() {
         return true; } ));
     mendigo.addToQueue(new Func<bool>(delegate { 
         UnityEngine.AudioSource source = RuntimeServices.Coerce(mendigo.gameObject.GetComponent(typeof(UnityEngine.AudioSource))   , typeof(UnityEngine.AudioSource)) as UnityEngine.AudioSource;
-        ( ( source ) as UnityEngine.Behaviour).enabled = true;
+        source.enabled = true;
         // This bumps the counter, but it does not pick the clip. The spit clip is always the fixed
         // number 2.
         vecesToso += 1;
         if (vecesToso > 3)  vecesToso = 1;
-        source.clip = (UnityEngine.AudioClip)(UnityEngine.Object)UnityEngine.Resources.Load("Sounds/Varios/Campo/FXCampo_escupitajo 2");
+        source.clip = (UnityEngine.AudioClip)UnityEngine.Resources.Load("Sounds/Varios/Campo/FXCampo_escupitajo 2");
         UnityEngine.Debug.Log(source.clip);
         source.Play();
         return true; } ));
@@ -264,7 +255,7 @@ public virtual   void Update() {
     }
     } else {
     var source  = RuntimeServices.Coerce(UnityRuntimeServices.Invoke(AppObject.getGameObject("oBidonEncendido"), "GetComponent", new object[] {typeof(UnityEngine.AudioSource)}, typeof (MonoBehaviour)) , typeof(UnityEngine.AudioSource)) as UnityEngine.AudioSource;
-    source.clip = (UnityEngine.AudioClip)(UnityEngine.Object)UnityEngine.Resources.Load("Sounds/Varios/Campo/HogueraTapada");
+    source.clip = (UnityEngine.AudioClip)UnityEngine.Resources.Load("Sounds/Varios/Campo/HogueraTapada");
     source.Play();
     }
     start = true;
