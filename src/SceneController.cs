@@ -265,9 +265,9 @@ public class SceneController : MonoBehaviour
 			// If this return is reached, the entry is never shifted and is seen again on every
 			// later frame.
 			if (!tmpBg) return true;
-			float zpos = 0;
+			float alpha = 0;
 			Color itemColor = tmpBg.renderer.material.color;
-			itemColor.a = zpos;
+			itemColor.a = alpha;
 			tmpBg.renderer.material.color = itemColor;
 			tmpBg.SetActive(true);
 			
@@ -275,14 +275,14 @@ public class SceneController : MonoBehaviour
 				(Func<bool>)delegate(){ 
 				// Alpha rises by 0.05 per call, so with one call per frame the fade takes 20
 				// frames, 0.05 to 1.0.
-				zpos  += 0.05f;
+				alpha  += 0.05f;
 				itemColor = tmpBg.renderer.material.color;
-				itemColor.a = zpos;
+				itemColor.a = alpha;
 				tmpBg.renderer.material.color = itemColor;
-				Debug.Log("f " + zpos);
+				Debug.Log("f " + alpha);
 				// Returning false keeps this task queued, so it runs again until the alpha reaches
 				// 1.
-				return (zpos >= 1);
+				return (alpha >= 1);
 				}
 				);
 		}
@@ -341,7 +341,6 @@ public class SceneController : MonoBehaviour
 			currentActor.wait(Convert.ToInt32(itemParams[0]));
 		}
 		if ((string)currItem[1]	== "changeMusic") {
-			string soundName =(string)itemParams[0];
 			// The music is ended in its own task first, so the new track always starts on a later
 			// task.
 			Heroe.addToQueue(
@@ -360,8 +359,6 @@ public class SceneController : MonoBehaviour
 		}
 		
 		if ((string)currItem[1]	== "changeAmbient") {
-
-			string soundName =(string)itemParams[0];
 			
 			Heroe.addToQueue(
 				(Func<bool>)delegate(){ 
