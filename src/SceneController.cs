@@ -544,7 +544,7 @@ public class SceneController : MonoBehaviour
 				Vector3 position = theActor.transform.position;
 				position.z = z;
 				theActor.transform.position = position;
-				AppObject.getActor((string)itemParams[0]).ignoreResize = true;
+				theActor.ignoreResize = true;
 				return true; }
 				);
 		}

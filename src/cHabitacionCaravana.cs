@@ -191,7 +191,7 @@ public class cHabitacionCaravana : MonoBehaviour
 
     public virtual void encenderLuz()
     {
-         Actor tHeroe = AppObject.getGameObject("Heroe").GetComponent(typeof(Actor)) as Actor;
+         Actor tHeroe = AppObject.getActor("Heroe");
          GameObject blackLayer = AppObject.getGameObject("blackLayer");
          (AppObject.getGameObject("oQuinque").GetComponent(typeof(ItemInterface)) as ItemInterface).getItem().setMouse("takelook");
          GameObject oQuinque = AppObject.getGameObject("oQuinque");
@@ -327,7 +327,7 @@ public class cHabitacionCaravana : MonoBehaviour
                 
             }
             else {
-                ((Actor)AppObject.getGameObject("Rod").GetComponent(typeof(Actor))).setIn(AppObject.getGameObject("outCamera"));
+                AppObject.getActor("Rod").setIn(AppObject.getGameObject("outCamera"));
                 AppObject.getGameObject("LuzGeneral").light.intensity = 0.5f;
                 AppObject.getGameObject("blackLayer").SetActive(false);
             }
@@ -347,7 +347,7 @@ public class cHabitacionCaravana : MonoBehaviour
                 Debug.Log(@"NO ENTRO AQU*** / /  / // / // /***I");
             }
             if (AppObject.getVar("oInformeVacunaCogido") as bool? == true) {
-                ((Actor)AppObject.getGameObject("Rod").GetComponent(typeof(Actor))).setIn(AppObject.getGameObject("irRodInicio"));
+                AppObject.getActor("Rod").setIn(AppObject.getGameObject("irRodInicio"));
             }
             // Setup runs only on the first Update, so that objects from the other Start methods
             // already exist.
